@@ -8,6 +8,7 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using CodeStage.AntiCheat.ObscuredTypes;
+using DawnArenaType;
 
 [System.Serializable]
 public class game_data
