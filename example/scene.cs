@@ -149,7 +149,7 @@ public class scene {
 		return h;
 	}
 
-	static void rule (GameObject area, BonusType type, int every, bool external) {
+	public static void rule (GameObject area, BonusType type, int every, bool external) {
 		bonus_distribution d = area.AddComponent<bonus_distribution> ();
 		d.type = type;
 		d.every = every;
