@@ -31,10 +31,10 @@ namespace UnityEngine
 			return (T)copies[original];
 		}
 
-		// the engine destroys at the end of the frame
+		// the engine destroys at the end of the frame; the scripts destroy game objects only
 		public static void Destroy( Object o )
 		{
-			pending.Add( o as GameObject ?? ( (Component)o ).gameObject );
+			pending.Add( (GameObject)o );
 		}
 
 		internal static void destroy_pending()
