@@ -95,8 +95,8 @@ public class scene_tests {
 		arthur hero = chr.GetComponent<arthur> ();
 		Assert.Equal (s.marker.blast, sound.one_shots.Single ());
 		Assert.Equal (!hero.get_naked (), hero.attached_sword != null);
-		Assert.True (chr.GetComponent<Animation> ().IsPlaying (hero.get_naked () ? "shop_naked" : "shop_sword")
-			|| chr.GetComponent<Animation> ().IsPlaying ("shop_armour") || chr.GetComponent<Animation> ().IsPlaying ("shop_shield"));
+		string[] poses = hero.get_naked () ? new[] { "shop_naked" } : new[] { "shop_sword", "shop_armour", "shop_shield" };
+		Assert.Contains (poses, chr.GetComponent<Animation> ().IsPlaying);
 		Assert.False (chr.GetComponentsInChildren<SkinnedMeshRenderer> ().Single ().enabled);
 		Assert.True (s.marker.text.color.a < 0.1f);
 
