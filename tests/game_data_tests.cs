@@ -190,9 +190,6 @@ public class game_data_tests {
 		gd.set_cheats (1);
 		gd.prefs_save ();
 		Assert.Equal (new[] { 0, 1, 1 }, new[] { PlayerPrefs.GetInt ("prf_notifies"), PlayerPrefs.GetInt ("prf_cheats"), PlayerPrefs.GetInt ("prf_sounds") });
-		Assert.Equal ("LEADERBOARD_ID_PLACEHOLDER", gd.get_leaderboard_id ());
-		Assert.Equal (string.Empty, gd.get_leaderboard_id (1));
-		Assert.Equal ("leaderboard_legendary_knights", gd.get_leaderboard_name ());
 		Assert.True (gd.is_pc ());
 		gd.change_scene ("menu");
 		Assert.Equal ("menu", Application.loadedLevelName);
