@@ -193,7 +193,7 @@ public class ar_cpu : MonoBehaviour {
 			dev_mode = !dev_mode;
 			if(dev_mode) {
 				transform.localPosition = new Vector3(0, 0, 0);
-				transform.localRotation = new Quaternion(0, 0, 0, 0);
+				transform.localRotation = Quaternion.identity;
 			}
 			else {
 				transform.localPosition = initPos;

@@ -137,9 +137,7 @@ public class cards_shop : MonoBehaviour {
 
 			float scale = list [i].gameObject.GetComponent<arthur_card> ().model_scale;
 
-			// The scale is read from the card's model_prefab even when stand_prefab was spawned,
-			// so that prefab must still be set.
-			obj.transform.localScale = list[i].gameObject.GetComponent<arthur_card>().model_prefab.transform.localScale * 0.5f;
+			obj.transform.localScale = temp.transform.localScale * scale * 0.5f;
 			obj.name = "object";
 			Animation _anim = obj.gameObject.GetComponent<Animation> ();
 

@@ -1068,7 +1068,7 @@ public class game_data
 
 	public void consume_potions( int np )
 	{
-		if( plr_data.potions > 0 ){
+		if( plr_data.potions >= np ){
 			plr_data.potions -= np;
 		}
 	}
@@ -1183,7 +1183,7 @@ public class game_data
 			}
 			else
 			{
-				int range = (int)(Mathf.FloorToInt( (UnityEngine.Random.value/0.33f) ));
+				int range = Mathf.Clamp( Mathf.FloorToInt( UnityEngine.Random.value/0.33f ), 0, 2 );
 				bd.units = 50;
 				switch( range )
 				{
@@ -1225,7 +1225,7 @@ public class game_data
 				chance = (int)(Mathf.FloorToInt( UnityEngine.Random.value * 5 ));
 			}
 			
-			int range = (int)(Mathf.FloorToInt( (UnityEngine.Random.value/0.33f) ));
+			int range = Mathf.Clamp( Mathf.FloorToInt( UnityEngine.Random.value/0.33f ), 0, 2 );
 				
 			switch( chance )
 			{

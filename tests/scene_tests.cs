@@ -50,6 +50,7 @@ public class scene_tests {
 		scene s = fresh.scene ();
 		game_data gd = game_data.Instance ();
 		gd.obtain_card (3);
+		GameObject.Find ("parameters").GetComponent<arthur_shop_items> ().cards [0].GetComponent<arthur_card> ().model_prefab = null;
 		s.command ("shop");
 		s.command ("frame");
 		Assert.Contains ("page 1 index 0 model stand", s.state ());
