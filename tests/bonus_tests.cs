@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// job 7: the bonuses that the run hands out, and the rules that choose them
+// the bonuses that the run hands out, and the rules that choose them
 public class bonus_tests {
 	static readonly BonusType[] rares = { BonusType.Potions, BonusType.Collectible };
 

@@ -4,7 +4,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-// jobs 2 to 9: game_data's calls, then the rules they rest on
+// game_data's calls, then the rules they rest on
 public class game_data_tests {
 	static int[] scores (game_data gd, int mode) {
 		return gd.get_hiscores (mode).Select (h => h.score).ToArray ();

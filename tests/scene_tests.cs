@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// jobs 10 to 12, driven as the example's host drives them
+// the chest button, the cards shop and the AR viewer, driven as the example's host drives them
 public class scene_tests {
 	static int loot (player_data p) {
 		return p.coins + p.ammos + p.shields + p.owls + p.potions + p.collectibles.Sum ();
