@@ -1304,8 +1304,8 @@ public class game_data
 		bd.type = BonusType.None;
 
 		// select a (reason) bonus, then a specific collectible
-		int[] ammos = new int[50];
-		int na = 0;
+		int[] bonus_collectibles = new int[50];
+		int num_bonus_collectibles = 0;
 		for( int n = 0; n < r.bonus_prefabs.collectibles.Length; n++ )
 		{
 			if( r.bonus_prefabs.collectibles[n] == null ) continue ;
@@ -1314,10 +1314,10 @@ public class game_data
 			
 			if( art != null )
 			{
-				ammos[na++] = n;
+				bonus_collectibles[num_bonus_collectibles++] = n;
 			}
 		}
-		int extra_ammo = ammos[ (int)( UnityEngine.Mathf.FloorToInt( UnityEngine.Random.value * na ) )  ];
+		int bonus_collectible = bonus_collectibles[ UnityEngine.Mathf.FloorToInt( UnityEngine.Random.value * num_bonus_collectibles ) ];
 
 		if( quest != null )
 		{
@@ -1545,7 +1545,7 @@ public class game_data
 		case BonusType.Collectible:
 			
 			bd.prefab = r.bonus_prefabs.collectibles[bd.subtype];
-			bd.subtype = extra_ammo;
+			bd.subtype = bonus_collectible;
 			bd.prefab = r.bonus_prefabs.collectibles[bd.subtype];
 			
 			break;
