@@ -182,7 +182,7 @@ public class game_data
 
 	public int get_checkpoint_cost()
 	{
-		int cost = 100 + ( (int)plr_data.current_area *100 );
+		int cost = 100 + ( plr_data.current_area *100 );
 		if( cost > 500 )
 		{
 			cost = 500;
@@ -479,7 +479,7 @@ public class game_data
 
 			// roster
 			string str = string.Empty;
-			TextAsset assetText = (TextAsset)Resources.Load("names") as TextAsset;
+			TextAsset assetText = Resources.Load("names") as TextAsset;
 			if( assetText)
 			{
 				str = assetText.ToString();
@@ -844,7 +844,7 @@ public class game_data
 		BinaryFormatter bf = new BinaryFormatter();
 		MemoryStream stream = new MemoryStream();
 
-		bf.Serialize( stream, (object)_instance.plr_data );
+		bf.Serialize( stream, _instance.plr_data );
 
 		byte[] compressedBytes = CompressionHelper.CompressBytes(stream.GetBuffer());
 		string strdata = "_ver_1.03_" + Convert.ToBase64String( compressedBytes );
@@ -872,8 +872,7 @@ public class game_data
 				MemoryStream ms = new MemoryStream( result );
 
 				BinaryFormatter bf = new BinaryFormatter();
-				player_data o = (player_data)bf.Deserialize( ms );
-				plr_data  = (player_data)o;
+				plr_data = (player_data)bf.Deserialize( ms );
 			}
 		}
 
@@ -1219,10 +1218,10 @@ public class game_data
 		} 
 		else
 		{
-			int chance = (int)(Mathf.FloorToInt( UnityEngine.Random.value * 4 ));
+			int chance = Mathf.FloorToInt( UnityEngine.Random.value * 4 );
 			if( context == 0 ) // random spawn
 			{
-				chance = (int)(Mathf.FloorToInt( UnityEngine.Random.value * 5 ));
+				chance = Mathf.FloorToInt( UnityEngine.Random.value * 5 );
 			}
 			
 			int range = Mathf.Clamp( Mathf.FloorToInt( UnityEngine.Random.value/0.33f ), 0, 2 );
@@ -1426,7 +1425,7 @@ public class game_data
 											}
 										}
 
-										int rnd = (int)( UnityEngine.Mathf.FloorToInt( UnityEngine.Random.value * ( r.bonus_prefabs.crystals.Length - 3 ) ) );
+										int rnd = UnityEngine.Mathf.FloorToInt( UnityEngine.Random.value * ( r.bonus_prefabs.crystals.Length - 3 ) );
 										string ser = string.Empty;
 										for( int k = 0; k < rands.Length; k++ )
 										{
@@ -1642,7 +1641,7 @@ public class game_data
 			break;
 			
 		case BonusType.Collectible:
-			plr_data.collectibles[ (int)bdata.subtype ] ++;
+			plr_data.collectibles[ bdata.subtype ] ++;
 			plr_data.save();
 			if( OnAssignBonusCollectible != null )
 				OnAssignBonusCollectible( bdata );
