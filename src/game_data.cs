@@ -679,14 +679,14 @@ public class game_data
 
 			for( int n = 0; n < num_keys; n++ )
 			{
-				string [] aa = new string[]{ "a","b","c","d","e","f","g","h","i" };
+				string [] cells = new string[ key_nparams ];
 				for( int j = 0; j < key_nparams; j++ )
 				{
-				     aa[j] = dict[ key_base + n * key_nparams + j ].ToString();
+				     cells[j] = dict[ key_base + n * key_nparams + j ].ToString();
 				}
 				
 				strings[key_idx] = new locale_string(); 
-				strings[key_idx++]._locale_string( aa[0],aa[1],aa[2],aa[3],aa[4], aa[5] );
+				strings[key_idx++].set( cells[0],cells[1],cells[2],cells[3],cells[4], cells[5] );
 			}
 		
 		}

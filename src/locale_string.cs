@@ -6,7 +6,7 @@ public class locale_string
 	public string name;
 	public string[] text;
 
-	public void _locale_string( string key, string eng, string it, string x, string y, string z )
+	public void set( string key, string eng, string it, string x, string y, string z )
 	{
 		name = key;
 		text = new string[] { eng, it, x, y, z };
