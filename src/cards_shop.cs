@@ -100,9 +100,6 @@ public class cards_shop : MonoBehaviour {
 
 
 	public void button_action() {
-		bool watch = false;
-		bool skip = true;
-
 	}
 
 	public void fold_all(int _exclude) {
@@ -110,32 +107,28 @@ public class cards_shop : MonoBehaviour {
 
 
 	void generate_object() {
-		int i = index;
-
 		if (obj != null) {
 			Destroy (obj.gameObject);
 			obj = null;
 		}
 
-		Transform [] list = null;
-
-		list = shop_items.cards;
+		Transform [] list = shop_items.cards;
 
 		// index must be below the length of shop_items.cards. Cards not owned show stand_prefab in
 		// place of their model.
-		Transform temp = list [i].gameObject.GetComponent<arthur_card> ().model_prefab;
+		Transform temp = list [index].gameObject.GetComponent<arthur_card> ().model_prefab;
 
 		if (temp == null || !_gamedata.owned_card(index)) {
 			temp = stand_prefab;
 		}
 
 		if (temp != null) {
-			obj = Instantiate (temp, new Vector3 (0f, 0f, 0f), Quaternion.Euler (0f, 180f, 0f)) as Transform;
+			obj = Instantiate (temp, Vector3.zero, Quaternion.Euler (0f, 180f, 0f)) as Transform;
 			obj.transform.parent = _man;
-			obj.transform.localPosition = new Vector3 (0f, 0f, 0f);
-			obj.transform.localRotation = Quaternion.Euler (0f, 0f, 0f);
+			obj.transform.localPosition = Vector3.zero;
+			obj.transform.localRotation = Quaternion.identity;
 
-			float scale = list [i].gameObject.GetComponent<arthur_card> ().model_scale;
+			float scale = list [index].gameObject.GetComponent<arthur_card> ().model_scale;
 
 			obj.transform.localScale = temp.transform.localScale * scale * 0.5f;
 			obj.name = "object";
@@ -194,9 +187,7 @@ public class cards_shop : MonoBehaviour {
 	}
 		
 	void set_page_items() {
-		Transform [] list = null;
-
-		list = shop_items.cards;
+		Transform [] list = shop_items.cards;
 
 		generate_object ();
 
@@ -204,17 +195,15 @@ public class cards_shop : MonoBehaviour {
 
 			for (int i = 0; i < list.Length; i++) {
 
-				Transform temp = null;
-
 				Vector3 temp_scale = new Vector3 (0.4f, 0.4f, 0.4f);
 
-				temp = Instantiate (list[i], new Vector3 (0f, 0f, 0f), new Quaternion (0f, 0f, 0f, 1f)) as Transform;
+				Transform temp = Instantiate (list[i], Vector3.zero, Quaternion.identity) as Transform;
 
 				temp.transform.parent = _items.transform;
 
 				// Cards are spaced 0.4 apart from x = -0.4. For example, card 3 sits at x = 0.8.
 				temp.transform.localPosition = new Vector3 (-0.4f + i * 0.4f, -0.125f, 0f);
-				temp.transform.localRotation = new Quaternion (0f, 0f, 0f, 1f);
+				temp.transform.localRotation = Quaternion.identity;
 				temp.transform.localScale = temp_scale;
 
 				Animation _anim = temp.gameObject.GetComponent<Animation> ();
@@ -423,10 +412,10 @@ public class cards_shop : MonoBehaviour {
 
 				if (!swiped) {
 
-					Vector2 swip_velocity = swipe;
+					Vector2 swipe_velocity = swipe;
 
-					swip_velocity.x /= Screen.width;
-					swip_velocity.y /= Screen.height;
+					swipe_velocity.x /= Screen.width;
+					swipe_velocity.y /= Screen.height;
 
 					// Inches times 2.54 gives centimetres. The sizes are computed before the dpi
 					// check, but they are only used when dpi is non-zero.
@@ -434,8 +423,8 @@ public class cards_shop : MonoBehaviour {
 					float screen_height_cm = (Screen.height / Screen.dpi) * 2.54f;
 
 					if (Screen.dpi != 0) {
-						swip_velocity.x *= screen_width_cm;
-						swip_velocity.y *= screen_height_cm;
+						swipe_velocity.x *= screen_width_cm;
+						swipe_velocity.y *= screen_height_cm;
 
 						swipe_thrs = new Vector2 (parms.player_swipe_h_threshold_cm, parms.player_swipe_v_threshold_cm);
 					} else {
