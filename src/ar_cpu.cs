@@ -15,7 +15,7 @@ public class ar_cpu : MonoBehaviour {
 	public Text text;
 	public RawImage image;
 
-	Vector3 initPos = new Vector3(0,0,0);
+	Vector3 initPos = Vector3.zero;
 	Quaternion initRot = new Quaternion(0,0,0,0);
 	float alpha = 0.0f;
 	float aspd = 0.0f;
@@ -96,14 +96,14 @@ public class ar_cpu : MonoBehaviour {
 		// and always takes the naked pose.
 		bool naked=(UnityEngine.Random.value<0.125f)?true:false;
 		
-		chr = Instantiate (naked?cs.naked:cs.skins[i], new Vector3(0.0f,0.0f,0.0f), Quaternion.Euler(0, 180.0f, 0)) as Transform;
+		chr = Instantiate (naked?cs.naked:cs.skins[i], Vector3.zero, Quaternion.Euler(0, 180.0f, 0)) as Transform;
 
 		if (ptc_prefab != null) {
-			Transform blt = Instantiate (ptc_prefab, new Vector3(0.0f,0.0f,0.0f), Quaternion.Euler(0, 0, 0)) as Transform;
+			Transform blt = Instantiate (ptc_prefab, Vector3.zero, Quaternion.identity) as Transform;
 			blt.transform.parent = this.gameObject.transform;
 			blt.transform.localPosition = new Vector3 (0, 0.25f, -0.1f);
 			blt.transform.localScale = new Vector3(100, 100, 100);
-			blt.transform.localRotation = Quaternion.Euler(0, 0, 0);
+			blt.transform.localRotation = Quaternion.identity;
 
 			blt.GetComponent<ParticleSystem>().startSize = 100;
 
@@ -125,8 +125,7 @@ public class ar_cpu : MonoBehaviour {
 		}
 		chr.gameObject.GetComponent<arthur>().set_shop(true);
 
-		Transform[] landscapeT=chr.GetComponentsInChildren<Transform>();
-		foreach(Transform child in landscapeT){
+		foreach(Transform child in chr.GetComponentsInChildren<Transform>()){
 			if(child.name.Contains("Wings")){
 				child.gameObject.GetComponent<SkinnedMeshRenderer>().enabled=false;
 			}
@@ -173,9 +172,9 @@ public class ar_cpu : MonoBehaviour {
 		// The hero is parented to the marker only after setup, and its local pose is reset so it
 		// stands at the marker origin.
 		chr.transform.parent = this.gameObject.transform;
-		chr.transform.localPosition = new Vector3(0, 0, 0);
-		chr.transform.localScale = new Vector3(1, 1, 1);
-		chr.transform.localRotation = Quaternion.Euler(0, 0, 0);
+		chr.transform.localPosition = Vector3.zero;
+		chr.transform.localScale = Vector3.one;
+		chr.transform.localRotation = Quaternion.identity;
 
 		chr.name = "character";
 	}
@@ -192,7 +191,7 @@ public class ar_cpu : MonoBehaviour {
 		case 304:
 			dev_mode = !dev_mode;
 			if(dev_mode) {
-				transform.localPosition = new Vector3(0, 0, 0);
+				transform.localPosition = Vector3.zero;
 				transform.localRotation = Quaternion.identity;
 			}
 			else {
